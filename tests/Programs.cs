@@ -9,7 +9,7 @@ namespace XUnity.Tests
 	/// </summary>
 	static class Programs
 	{
-		public static string Dir => AppDomain.CurrentDomain.BaseDirectory;
+		public static string Dir => Path.GetDirectoryName(typeof(Programs).Assembly.Location);
 
 		public static string PathOf(string file) => Path.Combine(Dir, file);
 

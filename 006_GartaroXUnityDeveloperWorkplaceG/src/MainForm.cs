@@ -638,6 +638,8 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 			_watcher = new FileSystemWatcher(System.IO.Path.GetDirectoryName(fileName),
 				System.IO.Path.GetFileName(fileName));
 			_watcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
+			// Change events come on a worker thread; the form must handle them on its own thread.
+			_watcher.SynchronizingObject = this;
 			FileSystemEventHandler handler = new FileSystemEventHandler(OnTestTargetChanged);
 			 _watcher.Changed += handler;
 			_watcher.Created += handler;

@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Gartaro.XUnity.DeveloperWorkplace.GUI;
+
+namespace XUnity.Tests
+{
+	/// <summary>
+	/// Drives the Windows Forms Developer Workplace in this process, on a display of its own
+	/// (the README's test command runs under xvfb-run).
+	/// </summary>
+	static class Gui
+	{
+		/// <summary>
+		/// Runs the action on a new UI thread and passes on what it threw.
+		/// </summary>
+		public static void Run(Action action)
+		{
+			Exception failure = null;
+			var thread = new Thread(() => { try { action(); } catch (Exception e) { failure = e; } });
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			if (!thread.Join(60000))
+				throw new TimeoutException("The window still waits, most likely on a dialog nobody answers");
+			if (failure != null)
+				throw new Exception(failure.Message, failure);
+		}
+
+		/// <summary>
+		/// Shows the splash and the main window as Main does, with the given command line.
+		/// </summary>
+		public static MainForm Start(params string[] args)
+		{
+			var splash = new Splash();
+			splash.Show();
+			typeof(MainForm).GetField("_splash", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, splash);
+			var form = new MainForm(args);
+			form.Show();
+			Application.DoEvents();
+			return form;
+		}
+
+		public static T Field<T>(this MainForm form, string name) =>
+			(T)typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+
+		public static void Press(this MainForm form, string name)
+		{
+			object control = typeof(MainForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
+			if (control is MenuItem item)
+				item.PerformClick();
+			else
+				((Button)control).PerformClick();
+			Application.DoEvents();
+		}
+
+		public static string Log(this MainForm form) => form.Field<RichTextBox>("logTextBox").Text;
+
+		public static string[] Tests(this MainForm form) =>
+			form.Field<CheckedListBox>("checkedTestList").Items.Cast<object>().Select(i => i.ToString()).ToArray();
+
+		public static int[] Checked(this MainForm form) =>
+			form.Field<CheckedListBox>("checkedTestList").CheckedIndices.Cast<int>().ToArray();
+
+		/// <summary>
+		/// Answers the next modal dialog the program opens and returns what it showed.
+		/// </summary>
+		public static Func<string> Answer(DialogResult result, Action<Form> before = null)
+		{
+			string shown = null;
+			var timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				shown = dialog.Text + ": " + string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				before?.Invoke(dialog);
+				dialog.DialogResult = result;
+			};
+			timer.Start();
+			return () => { timer.Dispose(); return shown; };
+		}
+	}
+}
