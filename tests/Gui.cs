@@ -23,7 +23,7 @@ namespace XUnity.Tests
 			thread.SetApartmentState(ApartmentState.STA);
 			thread.IsBackground = true;
 			thread.Start();
-			if (!thread.Join(60000))
+			if (!thread.Join(20000))
 				throw new TimeoutException("The window still waits, most likely on a dialog nobody answers");
 			if (failure != null)
 				throw new Exception(failure.Message, failure);
@@ -65,24 +65,27 @@ namespace XUnity.Tests
 			form.Field<CheckedListBox>("checkedTestList").CheckedIndices.Cast<int>().ToArray();
 
 		/// <summary>
-		/// Answers the next modal dialog the program opens and returns what it showed.
+		/// Presses a button of the next modal dialog the program opens, or of every one; the
+		/// result tells what the first showed.
 		/// </summary>
-		public static Func<string> Answer(DialogResult result, Action<Form> before = null)
+		public static Func<string> Answer(string button, bool every = false)
 		{
 			string shown = null;
 			var timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
 			{
-				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+				Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Tag == null);
 				if (dialog == null)
 					return;
-				timer.Stop();
-				shown = dialog.Text + ": " + string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text));
-				before?.Invoke(dialog);
-				dialog.DialogResult = result;
+				dialog.Tag = button;
+				timer.Enabled = every;
+				// Mono draws a message box's text instead of putting it in a control.
+				object message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(dialog);
+				shown = shown ?? dialog.Text + ": " + message + string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
 			};
 			timer.Start();
-			return () => { timer.Dispose(); return shown; };
+			return () => shown;
 		}
 	}
 }

@@ -34,5 +34,146 @@ namespace XUnity.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void OpensChosenFileAndListsItUnderRecentFiles()
+		{
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start())
+				{
+					form.Field<OpenFileDialog>("openFileDialog").FileName = Samples;
+					var dialog = Gui.Answer("Open");
+					form.Press("menuFileOpen");
+					Assert.NotNull(dialog());
+					Assert.Contains("Takes Parameter (XUnity.Tests.Samples.ParameterSuite)", form.Tests());
+					form.Close();
+				}
+				using (var form = Gui.Start())
+				{
+					MenuItem recent = form.Field<MenuItem>("menuFileRecent").MenuItems[0];
+					Assert.Equal("&1 " + Samples, recent.Text);
+					recent.PerformClick();
+					Assert.Contains("XUnity.Tests", form.Field<Label>("lblAssemblyName").Text);
+				}
+			});
+		}
+
+		[Fact]
+		public void ReportsFailuresAndSkipsSuiteThatFailedToInitialize()
+		{
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start(Samples))
+				{
+					form.Press("allButton");
+					form.Press("runButton");
+					string log = form.Log();
+					Assert.Contains("Failure: 1 + 1 is not 3", log);
+					Assert.Contains("Error: Exception of type System.InvalidOperationException with message \"broken on purpose\".", log);
+					Assert.Contains("Critical error of type InvocationException", log);
+					Assert.Contains("Initialization failed with exception ApplicationException: no database", log);
+					Assert.DoesNotContain("Never Runs", log);
+					Assert.Contains("Deinitialization failed with exception ApplicationException: cannot clean up", log);
+					Assert.Contains("SOME TESTS FAILED: 1 failure(s), 1 error(s)", log);
+				}
+			});
+		}
+
+		[Fact]
+		public void ReopenLoadsNewSandboxAndKeepsCheckedTests()
+		{
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start(Victim))
+				{
+					var list = form.Field<CheckedListBox>("checkedTestList");
+					list.SetItemChecked(1, true);
+					string chosen = list.Items[1].ToString();
+					var sandbox = form.Field<object>("_sandBox");
+					form.Press("menuFileReopen");
+					Assert.NotSame(sandbox, form.Field<object>("_sandBox"));
+					Assert.Equal(new[] { chosen }, list.CheckedItems.Cast<object>().Select(i => i.ToString()));
+					form.Press("menuFileClose");
+					Assert.Empty(form.Tests());
+					Assert.Null(form.Field<object>("_sandBox"));
+					Assert.Equal("", form.Field<Label>("lblAssemblyName").Text);
+					Assert.False(form.Field<MenuItem>("menuFileReopen").Enabled);
+				}
+			});
+		}
+
+		[Fact]
+		public void SavesLogAndAsksBeforeDroppingUnsavedOne()
+		{
+			string file = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".log");
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start(Victim))
+				{
+					form.Press("allButton");
+					form.Press("runButton");
+					var question = Gui.Answer("Cancel");
+					form.Press("menuFileClose");
+					Assert.Contains("Test execution log is not saved.", question());
+					Assert.NotEmpty(form.Tests());
+
+					form.Field<SaveFileDialog>("saveFileDialog").FileName = file;
+					var dialog = Gui.Answer("Save");
+					form.Press("menuFileSaveLog");
+					Assert.NotNull(dialog());
+					Assert.Contains("ALL TESTS PASSED", File.ReadAllText(file));
+
+					form.Press("menuOptionsAppendLog");
+					form.Press("runButton");
+					Assert.Equal(2, form.Log().Split('\n').Count(l => l.StartsWith("Testing assembly TestVictim")));
+
+					form.Press("menuOptionsDiscard");
+					form.Press("menuOptionsAppendLog");
+					form.Press("menuFileClose");
+					Assert.Empty(form.Tests());
+				}
+			});
+		}
+
+		[Fact]
+		public void OffersReloadWhenMonitoredAssemblyChanges()
+		{
+			string copy = Path.Combine(Path.GetTempPath(), "x-unity-monitor", "TestVictim.dll");
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(Victim, copy, true);
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start(copy))
+				{
+					form.Press("menuOptionsMonitorChanges");
+					var sandbox = form.Field<object>("_sandBox");
+					var question = Gui.Answer("Yes", every: true);
+					File.Copy(Victim, copy, true);
+					for (int i = 0; i < 100 && question() == null; i++)
+					{
+						System.Threading.Thread.Sleep(50);
+						Application.DoEvents();
+					}
+					Assert.Contains("Currently loaded assembly has been changed.", question());
+					Assert.NotSame(sandbox, form.Field<object>("_sandBox"));
+				}
+			});
+		}
+
+		[Fact]
+		public void ShowsAboutBox()
+		{
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start())
+				{
+					var dialog = Gui.Answer("OK");
+					form.Press("menuHelpAbout");
+					Assert.Contains("Version", dialog());
+					Assert.Contains("Copyright (c) 2002 GARTARO Ltd.", dialog());
+				}
+			});
+		}
 	}
 }
