@@ -117,7 +117,7 @@ namespace XUnity.Tests
 		}
 
 		[Fact]
-		public void RejectsMissingArgumentAndEmptyDevenvPath()
+		public void RejectsUnusableArgumentsAndSettings()
 		{
 			string events = Path.Combine(Path.GetTempPath(), "events-" + Guid.NewGuid());
 			Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + events);
@@ -135,6 +135,14 @@ namespace XUnity.Tests
 			var empty = BatchTest("", devenv: "");
 			Assert.Equal(2, empty.ExitCode);
 			Assert.Contains("Cannot start X-Unity Batch Build due to configuration error: DevelopmentEnvironmentPath cannot be empty", empty.Output);
+
+			var absent = BatchTest("", devenv: "/nonexistent/devenv");
+			Assert.Equal(2, absent.ExitCode);
+			Assert.Contains("Unable to launch the compiler at path /nonexistent/devenv", absent.Output);
+
+			var noSolution = BatchTest("", solutionFile: "missing.sln");
+			Assert.Equal(2, noSolution.ExitCode);
+			Assert.Contains("Solution file not found: " + Path.Combine(Root, "missing.sln"), noSolution.Output);
 		}
 
 		[Fact]

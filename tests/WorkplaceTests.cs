@@ -175,5 +175,20 @@ namespace XUnity.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void HomePageNamesItsAddressWhenNoBrowserStarts()
+		{
+			// Mono finds no browser on this machine, so the handler's own message is what shows.
+			Gui.Run(() =>
+			{
+				using (var form = Gui.Start())
+				{
+					var message = Gui.Answer("OK");
+					form.Press("menuHelpHomePage");
+					Assert.Contains("Please navigate your browser manually to http://x-unity.example", message());
+				}
+			});
+		}
 	}
 }
