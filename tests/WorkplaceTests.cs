@@ -60,6 +60,22 @@ namespace XUnity.Tests
 		}
 
 		[Fact]
+		public void ExplainsFileThatIsNoAssembly()
+		{
+			string text = Path.GetTempFileName();
+			Gui.Run(() =>
+			{
+				var message = Gui.Answer("OK");
+				using (var form = Gui.Start(text))
+				{
+					Assert.StartsWith("Unable to load assembly: This file is not valid .NET assembly.", message());
+					Assert.Empty(form.Tests());
+					Assert.Null(form.Field<object>("_sandBox"));
+				}
+			});
+		}
+
+		[Fact]
 		public void ReportsFailuresAndSkipsSuiteThatFailedToInitialize()
 		{
 			Gui.Run(() =>
