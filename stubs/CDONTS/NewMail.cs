@@ -57,7 +57,7 @@ namespace CDONTS
 				using (var client = new SmtpClient { DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory, PickupDirectoryLocation = pickup })
 					client.Send(_message);
 			}
-			catch (Exception e) when (!(e is COMException))
+			catch (Exception e)
 			{
 				throw new COMException(e.Message, e);
 			}
