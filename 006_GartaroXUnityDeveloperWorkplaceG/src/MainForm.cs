@@ -501,8 +501,10 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 			Version v = Assembly.GetEntryAssembly().GetName().Version;
 			_splash.lblVersionTitle.Text = String.Format("Version {0}.{1}", v.Major, v.Minor);
 			_splash.Show();
-			// Paints the splash immediately, since no message loop is running yet to do it.
+			// Paints the splash immediately, since no message loop is running yet to do it;
+			// Mono shows and paints a window only when its messages are processed.
 			_splash.Update();
+			Application.DoEvents();
 
 			Application.Run(new MainForm(args));
 		}

@@ -42,7 +42,7 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
             // 
             // pictureBox2
             // 
-            this.pictureBox2.Location = new System.Drawing.Point(338, 12);
+            this.pictureBox2.Location = new System.Drawing.Point(394, 12);
             this.pictureBox2.Name = "pictureBox2";
             this.pictureBox2.Size = new System.Drawing.Size(48, 48);
             // 
@@ -51,7 +51,7 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
             this.lblTitleMain.Font = new System.Drawing.Font("Microsoft Sans Serif", 14F, System.Drawing.FontStyle.Bold);
             this.lblTitleMain.Location = new System.Drawing.Point(66, 14);
             this.lblTitleMain.Name = "lblTitleMain";
-            this.lblTitleMain.Size = new System.Drawing.Size(266, 26);
+            this.lblTitleMain.Size = new System.Drawing.Size(322, 26);
             this.lblTitleMain.Text = "X-Unity Developer Workplace";
             this.lblTitleMain.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
@@ -59,7 +59,7 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
             // 
             this.lblVersionTitle.Location = new System.Drawing.Point(66, 42);
             this.lblVersionTitle.Name = "lblVersionTitle";
-            this.lblVersionTitle.Size = new System.Drawing.Size(266, 16);
+            this.lblVersionTitle.Size = new System.Drawing.Size(322, 16);
             this.lblVersionTitle.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // label1
@@ -67,25 +67,25 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
             this.label1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             this.label1.Location = new System.Drawing.Point(12, 70);
             this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(374, 2);
+            this.label1.Size = new System.Drawing.Size(430, 2);
             // 
             // lblCopyright
             // 
             this.lblCopyright.Location = new System.Drawing.Point(12, 80);
             this.lblCopyright.Name = "lblCopyright";
-            this.lblCopyright.Size = new System.Drawing.Size(374, 16);
+            this.lblCopyright.Size = new System.Drawing.Size(430, 16);
             this.lblCopyright.Text = "Copyright (c) 2002 GARTARO Ltd. All Rights Reserved Around the World.";
             // 
             // lblAuthors
             // 
             this.lblAuthors.Location = new System.Drawing.Point(12, 98);
             this.lblAuthors.Name = "lblAuthors";
-            this.lblAuthors.Size = new System.Drawing.Size(374, 16);
+            this.lblAuthors.Size = new System.Drawing.Size(430, 16);
             this.lblAuthors.Text = "Programmed by John Sample with contributions made by Jane Example.";
             // 
             // Splash
             // 
-            this.ClientSize = new System.Drawing.Size(400, 126);
+            this.ClientSize = new System.Drawing.Size(456, 126);
             this.Controls.Add(this.outlinePanel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "Splash";
