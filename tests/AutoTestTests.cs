@@ -33,7 +33,7 @@ namespace XUnity.Tests
 			Assert.Contains("Initialalizing...failed: no database", output);
 			Assert.DoesNotContain("Never Runs", output);
 			Assert.Contains("Uninitialalizing...failed: cannot clean up", output);
-			Assert.Contains("SOME TESTS FAILED: 1 failure(s), 1 error(s)", output);
+			Assert.Contains("SOME TESTS FAILED: 1 failure(s), 2 error(s)", output);
 		}
 
 		[Fact]

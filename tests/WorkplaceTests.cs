@@ -91,7 +91,7 @@ namespace XUnity.Tests
 					Assert.Contains("Initialization failed with exception ApplicationException: no database", log);
 					Assert.DoesNotContain("Never Runs", log);
 					Assert.Contains("Deinitialization failed with exception ApplicationException: cannot clean up", log);
-					Assert.Contains("SOME TESTS FAILED: 1 failure(s), 1 error(s)", log);
+					Assert.Contains("SOME TESTS FAILED: 1 failure(s), 2 error(s)", log);
 				}
 			});
 		}

@@ -188,13 +188,15 @@ namespace Gartaro.XUnity.DeveloperWorkplace.CRT
 		}
 
 		/// <summary>
-		/// Critical errors are printed but not counted, so they do not turn the summary into "SOME
-		/// TESTS FAILED"; only failures and errors do.
+		/// A test that failed to run is counted as an error, so it turns the summary into "SOME
+		/// TESTS FAILED".
 		/// </summary>
 		protected static void TestRaisedCriticalErrorHandler( TestLauncher.TestRanEventArgs e )
 		{
 			Console.Out.WriteLine( "Test failed to run with exception {0}: {1}", e.RaisedException.GetType().Name, e.RaisedException.Message );
 			Console.Out.WriteLine();
+
+			++_totalErrors;
 		}
 
 		protected static void TestTraceHandler( string message )

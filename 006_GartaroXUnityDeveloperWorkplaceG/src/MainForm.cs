@@ -817,6 +817,7 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 			}
 			catch(Exception e)
 			{
+				_totalErrors++;
 				_logBox.AddMessageLine(String.Format("Critical error of type {0}: {1}",
 					e.GetType().Name, e.Message), Color.Red, FontStyle.Italic);
 				_logBox.NextLine();
