@@ -164,9 +164,10 @@ namespace XUnity.Tests
 				{
 					form.Press("menuOptionsMonitorChanges");
 					var sandbox = form.Field<object>("_sandBox");
-					var question = Gui.Answer("Yes", every: true);
+					// One rebuild raises several change events, yet asks only once.
+					var question = Gui.Answer("Yes");
 					File.Copy(Victim, copy, true);
-					for (int i = 0; i < 100 && question() == null; i++)
+					for (int i = 0; i < 60; i++)
 					{
 						System.Threading.Thread.Sleep(50);
 						Application.DoEvents();

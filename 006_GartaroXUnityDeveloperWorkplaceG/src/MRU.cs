@@ -61,7 +61,10 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 				String	itemName = String.Format("MRUItem{0}",i);
 				RegistryKey itemKey = _MRUroot.CreateSubKey(itemName);
 				if (itemKey!=null)
+				{
 					_items[i] = new MRUItem(itemKey);
+					itemKey.Close();
+				}
 				else
 					throw new InvalidOperationException("Failed to create/open subkey "+ itemName);
 			}
@@ -77,7 +80,10 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
                 String itemName = String.Format("MRUItem{0}", i);
                 RegistryKey itemKey = _MRUroot.CreateSubKey(itemName);
                 if (itemKey != null)
+                {
                     _items[i].Export(itemKey);
+                    itemKey.Close();
+                }
                 else
                     throw new InvalidOperationException("Failed to store subkey " + itemName);
             }

@@ -80,8 +80,8 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 			InitializeComponent();
 			_cmdArgs = cmdArgs;
 			Assembly asm = Assembly.GetExecutingAssembly();
-			Stream str = asm.GetManifestResourceStream("Gartaro.XUnity.DeveloperWorkplace.GUI.App.ico");
-			Icon = new Icon(str);
+			using(Stream str = asm.GetManifestResourceStream("Gartaro.XUnity.DeveloperWorkplace.GUI.App.ico"))
+				Icon = new Icon(str);
 			_sandBox = null;
 			_locator = null;
 			_recentFileList = new MRUList(Registry.CurrentUser, @"Software\Lorsadex\AutoTest.NET");
@@ -631,9 +631,17 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 
 		private void OnTestTargetChanged(object source, FileSystemEventArgs args)
 		{
+			// One rebuild raises several events: only the current watcher asks, and it is paused
+			// while it does.
+			if(source!=_watcher || !_watcher.EnableRaisingEvents)
+				return;
+			_watcher.EnableRaisingEvents = false;
 			if(DialogResult.Yes == MessageBox.Show(this, "Currently loaded assembly has been changed. Reload the assembly?",
 				"Developer Workplace", MessageBoxButtons.YesNo, MessageBoxIcon.Question))
 				menuFileReopen_Click(source, new EventArgs());
+			// Unless the reload replaced it, the watcher goes on watching.
+			if(source==_watcher)
+				_watcher.EnableRaisingEvents = true;
 		}
 		private void WatchTestTarget(string fileName)
 		{
