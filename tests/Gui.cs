@@ -65,10 +65,10 @@ namespace XUnity.Tests
 			form.Field<CheckedListBox>("checkedTestList").CheckedIndices.Cast<int>().ToArray();
 
 		/// <summary>
-		/// Presses a button of the next modal dialog the program opens, or of every one; the
-		/// result tells what the first showed.
+		/// Presses a button of the next modal dialog the program opens; the result tells what it
+		/// showed.
 		/// </summary>
-		public static Func<string> Answer(string button, bool every = false)
+		public static Func<string> Answer(string button)
 		{
 			string shown = null;
 			var timer = new System.Windows.Forms.Timer { Interval = 50 };
@@ -78,10 +78,10 @@ namespace XUnity.Tests
 				if (dialog == null)
 					return;
 				dialog.Tag = button;
-				timer.Enabled = every;
+				timer.Enabled = false;
 				// Mono draws a message box's text instead of putting it in a control.
 				object message = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(dialog);
-				shown = shown ?? dialog.Text + ": " + message + string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text));
+				shown = dialog.Text + ": " + message + string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text));
 				dialog.Controls.OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick();
 			};
 			timer.Start();

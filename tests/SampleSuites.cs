@@ -29,6 +29,15 @@ namespace XUnity.Tests.Samples
 		public void TakesParameter(int value) {}
 	}
 
+	public class UntracedSuite : TestSuite
+	{
+		// Hides the public trace event, so the runtime finds none to listen to.
+		private new event TraceDelegate TraceMessage { add {} remove {} }
+
+		[TestCase("Untraced", "Petrov")]
+		public void Untraced() {}
+	}
+
 	public class BrokenInitSuite : TestSuite
 	{
 		protected override void InitializeSuite()

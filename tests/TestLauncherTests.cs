@@ -40,6 +40,7 @@ namespace XUnity.Tests
 				"suite ParameterSuite", "init True False", "run Takes Parameter",
 				"critical CriticalError InvocationException TargetParameterCountException", "deinit", "deinit True False",
 				"suite ThrowingSuite", "init True False", "run Throws", "error Error InvalidOperationException", "deinit", "deinit True False",
+				"suite UntracedSuite", "init True False", "run Untraced", "ok", "deinit", "deinit True False",
 			}, RunSamples());
 		}
 

@@ -110,10 +110,9 @@ namespace Gartaro.XUnity.Runtime
 				// Add logging delegate
 				cb = new Gartaro.XUnity.UnitTestDevelopmentKit.TraceDelegate(this.OnTrace);
 
-				// Throws NullReferenceException if the suite class has no TraceMessage event,
-				// because GetEvent then returned null; the catch below turns that into
-				// ExecutionException.
-				_traceEvent.AddEventHandler(_suiteInstance,cb);
+				// A suite class without a public TraceMessage event runs untraced.
+				if (_traceEvent != null)
+					_traceEvent.AddEventHandler(_suiteInstance,cb);
 				// Rethrow invoke exceptions
 				invokeHelper.Invoke(_methodInfo.Name);
 			}
