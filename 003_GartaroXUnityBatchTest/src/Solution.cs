@@ -150,8 +150,8 @@ namespace Gartaro.XUnity.BatchTest
 		public void Build()
 		{
 			CompilerHelper compiler = new CompilerHelper(_appConfiguration.DevelopmentEnvironmentPath);
-			// GetTempFileName creates an empty file right away. It is deleted only on a successful
-			// build; on a failure it stays, because it has already been attached to the mails.
+			// GetTempFileName creates an empty file right away. It stays only after a build that
+			// ran and failed, because it has already been attached to the mails.
 			string buildLogFile = Path.GetTempFileName();
 
 			try
@@ -164,12 +164,14 @@ namespace Gartaro.XUnity.BatchTest
 				string errorMessage = string.Format("Unable to launch the compiler at path {0}: {1}",
 					_appConfiguration.DevelopmentEnvironmentPath, ex.Message);
 				_logTarget.WriteMessage(errorMessage, LogTarget.MessageType.Error);
+				File.Delete(buildLogFile);
 				throw new InvalidOperationException(errorMessage, ex);
 			}
 			catch (FileNotFoundException ex)
 			{
 				string errorMessage = string.Format("Solution file not found: {0}", ex.FileName);
 				_logTarget.WriteMessage(errorMessage, LogTarget.MessageType.Error);
+				File.Delete(buildLogFile);
 				throw new InvalidOperationException(errorMessage, ex);
 			}
 
