@@ -20,7 +20,7 @@ namespace XUnity.Tests
 		/// </summary>
 		static (int ExitCode, string Output, string[] Mails, string Dir) BatchTest(string targets, string attributes = "",
 			string severity = "All", string target = "Console", string devenv = null, string body = Developers, string args = "solution.xml",
-			string path = null, string solutionFile = "003_GartaroXUnityBatchTest/Samples.sln")
+			string path = null, string solutionFile = "Gartaro.XUnity.BatchTest/Samples.sln")
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "batchtest-" + Guid.NewGuid());
 			Directory.CreateDirectory(dir);
@@ -46,10 +46,10 @@ namespace XUnity.Tests
 		[Fact]
 		public void RunsShippedSampleFromProjectRoot()
 		{
-			var (exitCode, output) = Programs.Run(Path.Combine(Root, "003_GartaroXUnityBatchTest", "bin", "Debug", "net48", "BatchTest.exe"),
-				"003_GartaroXUnityBatchTest/Sample.xunit.xml", Root);
+			var (exitCode, output) = Programs.Run(Path.Combine(Root, "Gartaro.XUnity.BatchTest", "bin", "Debug", "net48", "BatchTest.exe"),
+				"Gartaro.XUnity.BatchTest/Sample.xunit.xml", Root);
 			Assert.Contains("Skipping SourceSafe \"Get latest version\" operation", output);
-			Assert.Contains("Compiled solution 003_GartaroXUnityBatchTest/Samples.sln", output);
+			Assert.Contains("Compiled solution Gartaro.XUnity.BatchTest/Samples.sln", output);
 			Assert.Contains("All tests were executed", output);
 			Assert.Equal(0, exitCode);
 		}
@@ -72,7 +72,7 @@ namespace XUnity.Tests
 		[Fact]
 		public void MailsLeadersAboutMissingTargetAndLogsOnlyErrorsWhenAsked()
 		{
-			var run = BatchTest("004_GartaroXUnityTestVictim/bin/Debug/net48/TestVictim.dll,missing/Gone.dll", severity: "Errors");
+			var run = BatchTest("Gartaro.XUnity.TestVictim/bin/Debug/net48/TestVictim.dll,missing/Gone.dll", severity: "Errors");
 			Assert.Equal(4, run.ExitCode);
 			Assert.Equal("Missing test target missing/Gone.dll", run.Output.Trim());
 			Assert.Contains("with file name missing/Gone.dll does not exist", MailTo(run.Mails, "petrov@example.com", "X-Unity: Missing test target"));
@@ -100,7 +100,7 @@ namespace XUnity.Tests
 			string local = Path.Combine(database, "work"), labels = Path.Combine(database, "Samples", "labels.txt");
 			string vss = $"VSSIniFile='{database}/srcsafe.ini' VSSUserName='build' VSSProject='$/Samples'";
 			string labeling = "<Labeling Label='v1' Comment='nightly' LabelingAllowedFrom='{0:s}' LabelingAllowedTo='{1:s}' />";
-			string solution = Path.Combine(Root, "003_GartaroXUnityBatchTest", "Samples.sln");
+			string solution = Path.Combine(Root, "Gartaro.XUnity.BatchTest", "Samples.sln");
 
 			var inside = BatchTest(Programs.PathOf("TestVictim.dll"), vss, path: local, solutionFile: solution,
 				body: Developers + string.Format(labeling, DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1)));
