@@ -1,21 +1,19 @@
+using Gartaro.XUnity.UnitTestDevelopmentKit;
+
 namespace TestVictimVB.Gartaro.XUnity.TestVictimVB
 {
-    public class CalculatorTest : global::Gartaro.XUnity.UnitTestDevelopmentKit.TestSuite
+    public class CalculatorTest : TestSuite
     {
         /// <summary>
         /// Created in InitializeSuite and cleared in DeinitializeSuite, so every test case relies
         /// on the kit calling InitializeSuite before running them.
         /// </summary>
         private Calculator objCalculator;
-        public CalculatorTest()
-            : base()
-        {
-        }
         protected override void InitializeSuite()
         {
             objCalculator = new Calculator();
         }
-        [global::Gartaro.XUnity.UnitTestDevelopmentKit.TestCase("Add Test", "Smith")]
+        [TestCase("Add Test", "Smith")]
         public void AddTest()
         {
             this.Trace("Hello from Add Test!!!");
@@ -25,14 +23,14 @@ namespace TestVictimVB.Gartaro.XUnity.TestVictimVB
             this.Assert(4 == actual, string.Format("Method Add(2, 2) returned {0} instead of 4", actual));
         }
 
-        [global::Gartaro.XUnity.UnitTestDevelopmentKit.TestCase("Subtract Test", "Smith")]
+        [TestCase("Subtract Test", "Smith")]
         public void SubtractTest()
         {
             double actual = objCalculator.Subtract(4, 2);
             this.Assert(2 == actual, string.Format("Method Subtract(4, 2) returned {0} instead of 2", actual));
         }
 
-        [global::Gartaro.XUnity.UnitTestDevelopmentKit.TestCase("Divide Test", "Smith")]
+        [TestCase("Divide Test", "Smith")]
         public void DivideTest()
         {
             double actual = objCalculator.Divide(4, 2);
