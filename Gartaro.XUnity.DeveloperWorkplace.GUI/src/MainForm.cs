@@ -79,8 +79,7 @@ namespace Gartaro.XUnity.DeveloperWorkplace.GUI
 			//
 			InitializeComponent();
 			_cmdArgs = cmdArgs;
-			Assembly asm = Assembly.GetExecutingAssembly();
-			using(Stream str = asm.GetManifestResourceStream("Gartaro.XUnity.DeveloperWorkplace.GUI.App.ico"))
+			using(Stream str = Assembly.GetExecutingAssembly().GetManifestResourceStream("Gartaro.XUnity.DeveloperWorkplace.GUI.App.ico"))
 				Icon = new Icon(str);
 			_sandBox = null;
 			_locator = null;

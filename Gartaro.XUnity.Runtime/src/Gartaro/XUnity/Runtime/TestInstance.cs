@@ -187,14 +187,13 @@ namespace Gartaro.XUnity.Runtime
 		/// <param name="src">Compared object</param>
 		/// <returns>True, if objects are equal</returns>
 		public override bool Equals(object src) {
-			if (src == null || base.GetType() != src.GetType()) {
+			if (src == null || GetType() != src.GetType()) {
 				return false;
 			}
-			TestInstance srcInstance = (TestInstance)src;
 			// Test has been implemented by different
 			// classes or doesn't represent the same
 			// test case
-			return (srcInstance.GetHashCode() == GetHashCode());
+			return (src.GetHashCode() == GetHashCode());
 		}
 	}
 }
